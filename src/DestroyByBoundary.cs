@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DestroyByBoundary : MonoBehaviour {
+	void OnTriggerExit(Collider other){
+		Destroy(other.gameObject);
+	}
+}

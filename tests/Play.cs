@@ -53,6 +53,9 @@ sealed class Play
     /// <summary>Sets a static property of a stand-in, as a test's own call.</summary>
     public void Set(string type, string property, object value) => Type(type).GetProperty(property).SetValue(null, value);
 
+    /// <summary>Calls a static method of a stand-in, as a test's own call.</summary>
+    public void Call(string type, string method, params object[] args) => Type(type).GetMethod(method).Invoke(null, args);
+
     public bool Quit => (bool)session.GetType().GetProperty("Quit").GetValue(session);
 
     public string Do(params string[] commands)
@@ -68,7 +71,7 @@ sealed class Play
         foreach (var line in lines) Assert.True(Shows(line), "missing \"" + line + "\" in\n" + Screen);
     }
 
-    public string Saved(string key) => File.ReadAllLines(SaveFile).Select(l => l.Split('\t')).FirstOrDefault(p => p[0] == key)?[1];
+    public string Saved(string key) => !File.Exists(SaveFile) ? null : File.ReadAllLines(SaveFile).Select(l => l.Split('\t')).FirstOrDefault(p => p[0] == key)?[1];
 
     public int Number(string label) => int.Parse(Regex.Match(Screen, "^text " + label + ": (-?\\d+)", RegexOptions.Multiline).Groups[1].Value);
 
@@ -80,14 +83,26 @@ sealed class Play
         return (float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture));
     }
 
-    /// <summary>Holds for the time that carries the player to the next box's centre plus extra units, then waits.</summary>
-    public string Jump(float extra = 0, float wait = 1)
+    /// <summary>Holds for the time that carries the player to the next box's centre plus extra units.</summary>
+    public string Hold(float extra = 0)
     {
         var (px, pz) = Position("player");
         var (nx, nz) = Position("nextCube");
         float distance = Math.Abs(nx - px) + Math.Abs(nz - pz) + extra;
-        return Do(string.Format(CultureInfo.InvariantCulture, "hold {0:F4}", distance / 20), "wait " + wait.ToString(CultureInfo.InvariantCulture));
+        return Do(string.Format(CultureInfo.InvariantCulture, "hold {0:F4}", distance / 20));
     }
+
+    public string Jump(float extra = 0, float wait = 1)
+    {
+        Hold(extra);
+        return Do("wait " + wait.ToString(CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>The height of a box's top, as the screen shows it.</summary>
+    public float Top(string box) => float.Parse(Regex.Match(Screen, "^boxS? " + box + " .* top ([\\d.]+)", RegexOptions.Multiline).Groups[1].Value, CultureInfo.InvariantCulture);
+
+    /// <summary>A box's look, as the screen shows it.</summary>
+    public string Look(string box) => Regex.Match(Screen, "^boxS? " + box + " (\\w+) at", RegexOptions.Multiline).Groups[1].Value;
 
     /// <summary>Jumps to the next box's centre until the score reaches at least the given value.</summary>
     public void PlayTo(int score)

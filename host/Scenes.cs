@@ -1,6 +1,8 @@
 // The scenes, built from code as the scene files would be: the objects with their scripts, the
 // inspector wiring of the public fields and each button's click. The art is blank placeholders.
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using JalbeTix.UIControllerExamples.CSS;
 using JalbeTix.UIControllerExamples.Popup;
 using UnityEngine;
@@ -148,118 +150,61 @@ static class Scenes
         return quad;
     }
 
-    /// <summary>What the tutorial, the normal run and the challenge run share.</summary>
-    sealed class Field
+    /// <summary>The player and what the tutorial, the runs and the prototype share: the inspector values of
+    /// their scripts, by field name.</summary>
+    static (GameObject player, Dictionary<string, object> values) PlayField()
     {
-        public GameObject player, quad, rain, snow, flower;
-        public Camera main, capture;
-        public ParticleSystem landing, prepare, goal, resume;
-        public Text score, combo, catchUp, coins;
-        public RawImage friend, coinIcon;
-        public AudioClip jump = Clip("jump"), down = Clip("down"), hit = Clip("combo"), dead = Clip("dead"), charge = Clip("jump1"), longCharge = Clip("jump2");
-        public Transform canvas;
-    }
-
-    static Field PlayField()
-    {
-        var f = new Field();
-        f.main = Obj("Main Camera", null, new Vector3(-20, 25, -25)).AddComponent<Camera>();
-        f.capture = Obj("CapCamera", null, new Vector3(-20, 25, -25)).AddComponent<Camera>();
+        var main = Obj("Main Camera", null, new Vector3(-20, 25, -25)).AddComponent<Camera>();
         var controller = Obj("GameController");
         controller.tag = "GameController";
         controller.AddComponent<GameController>();
-        f.quad = Quad();
         Model(Obj("Plane", null, new Vector3(0, -0.5f, 0)), "Ground", Vector3.one, new Vector3(2000, 1, 2000), "plane");
-        f.landing = Particles("PlayerParticle");
-        f.prepare = Particles("PrepareParticle");
-        f.goal = Particles("GoalParticle");
-        f.resume = Particles("ResumeParticle");
-        f.rain = Particles("Rain", false).gameObject;
-        f.snow = Particles("Snow", false).gameObject;
-        f.flower = Particles("Flower", false).gameObject;
-        f.player = Model(Obj("Player", null, new Vector3(-5, 3.7f, 0)), null, Vector3.one, Vector3.one, "Player");
-        f.player.AddComponent<Rigidbody>();
-        f.player.AddComponent<AudioSource>();
-        f.canvas = Canvas();
-        f.score = Label(f.canvas, "Score", "0");
-        f.combo = Label(f.canvas, "ComboScore");
-        f.catchUp = Label(f.canvas, "CatchUp");
-        f.coins = Label(f.canvas, "Coins");
-        f.friend = Picture(f.canvas, "FriendPicture");
-        f.coinIcon = Picture(f.canvas, "CoinIcon", new Texture2D(64, 64) { name = "coin icon" });
-        f.coinIcon.transform.position = new Vector3(1000, 1800, 0);
-        return f;
+        var player = Model(Obj("Player", null, new Vector3(-5, 3.7f, 0)), null, Vector3.one, Vector3.one, "Player");
+        player.AddComponent<Rigidbody>();
+        player.AddComponent<AudioSource>();
+        var canvas = Canvas();
+        var coinIcon = Picture(canvas, "CoinIcon", new Texture2D(64, 64) { name = "coin icon" });
+        coinIcon.transform.position = new Vector3(1000, 1800, 0);
+        var values = new Dictionary<string, object>
+        {
+            ["cubes"] = Cubes(), ["players"] = Characters(), ["cubesShop"] = ShopCubes(), ["coinObj"] = Coin(),
+            ["quad"] = Quad(), ["mainCamera"] = main, ["capCamera"] = Obj("CapCamera", null, main.transform.position).AddComponent<Camera>(),
+            ["player_particle"] = Particles("PlayerParticle"), ["prepare_particle"] = Particles("PrepareParticle"),
+            ["goal_particle"] = Particles("GoalParticle"), ["resume_particle"] = Particles("ResumeParticle"),
+            ["Rain"] = Particles("Rain", false).gameObject, ["Snow"] = Particles("Snow", false).gameObject,
+            ["Flower"] = Particles("Flower", false).gameObject, ["playerGravity"] = player.transform,
+            ["scoretxt"] = Label(canvas, "Score", "0"), ["comboScore"] = Label(canvas, "ComboScore"), ["catchUp"] = Label(canvas, "CatchUp"),
+            ["coinText"] = Label(canvas, "Coins"), ["friendPicture"] = Picture(canvas, "FriendPicture"), ["coinImage"] = coinIcon,
+            ["cubeScaleY"] = 1.5f, ["waitForAddScore"] = 1, ["canvas"] = canvas,
+        };
+        foreach (var clip in new[] { "audio_jump", "audio_down", "audio_combo", "audio_dead", "audio_jump1", "audio_jump2", "audio_coin" })
+            values[clip] = Clip(clip.Substring(6));
+        return (player, values);
+    }
+
+    /// <summary>Sets each public field of the script that has a value of its name, as the inspector does.</summary>
+    static T Wire<T>(GameObject go, Dictionary<string, object> values) where T : Component
+    {
+        var script = go.AddComponent<T>();
+        foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (values.TryGetValue(field.Name, out var value) && field.FieldType.IsInstanceOfType(value))
+                field.SetValue(script, value);
+        return script;
     }
 
     static void Tutorial()
     {
-        var f = PlayField();
-        var t = f.player.AddComponent<TutorialController>();
-        t.cubes = Cubes();
-        t.players = Characters();
-        t.quad = f.quad;
-        t.cubesShop = ShopCubes();
-        t.coinObj = Coin();
-        t.player_particle = f.landing;
-        t.prepare_particle = f.prepare;
-        t.goal_particle = f.goal;
-        t.resume_particle = f.resume;
-        t.playerGravity = f.player.transform;
-        t.scoretxt = f.score;
-        t.comboScore = f.combo;
-        t.catchUp = f.catchUp;
-        t.coinText = f.coins;
-        t.friendPicture = f.friend;
-        t.coinImage = f.coinIcon;
-        t.audio_jump = f.jump;
-        t.audio_down = f.down;
-        t.audio_combo = f.hit;
-        t.audio_dead = f.dead;
-        t.audio_jump1 = f.charge;
-        t.audio_jump2 = f.longCharge;
-        t.waitForAddScore = 1;
-        t.capCamera = f.capture;
-        t.mainCamera = f.main;
-        t.tutorial = Label(f.canvas, "Tutorial");
+        var (player, values) = PlayField();
+        values["tutorial"] = Label((Transform)values["canvas"], "Tutorial");
+        Wire<TutorialController>(player, values);
         var skip = Obj("TotorialObj").AddComponent<TotorialObj>();
-        Button(f.canvas, "SkipButton", "Skip", skip.SkipButtonClick);
+        Button((Transform)values["canvas"], "SkipButton", "Skip", skip.SkipButtonClick);
     }
 
     static void NormalRun()
     {
-        var f = PlayField();
-        var p = f.player.AddComponent<PlayerController>();
-        p.cubes = Cubes();
-        p.players = Characters();
-        p.quad = f.quad;
-        p.cubesShop = ShopCubes();
-        p.coinObj = Coin();
-        p.player_particle = f.landing;
-        p.prepare_particle = f.prepare;
-        p.goal_particle = f.goal;
-        p.resume_particle = f.resume;
-        p.playerGravity = f.player.transform;
-        p.scoretxt = f.score;
-        p.comboScore = f.combo;
-        p.catchUp = f.catchUp;
-        p.coinText = f.coins;
-        p.friendPicture = f.friend;
-        p.coinImage = f.coinIcon;
-        p.audio_jump = f.jump;
-        p.audio_down = f.down;
-        p.audio_combo = f.hit;
-        p.audio_dead = f.dead;
-        p.audio_jump1 = f.charge;
-        p.audio_jump2 = f.longCharge;
-        p.audio_coin = Clip("coin");
-        p.cubeScaleY = 1.5f;
-        p.Rain = f.rain;
-        p.Snow = f.snow;
-        p.Flower = f.flower;
-        p.waitForAddScore = 1;
-        p.capCamera = f.capture;
-        p.mainCamera = f.main;
-
+        var (player, values) = PlayField();
+        Wire<PlayerController>(player, values);
         var grass = Obj("Environment").AddComponent<EnvironmentGeneration>();
         GameObject Plant(string look)
         {
@@ -272,7 +217,7 @@ static class Scenes
         grass.flowerSingle = Plant("FlowerSingle");
 
         // Follows the camera; boxes and coins that leave it are removed.
-        var boundary = Model(Obj("Boundary", f.main.transform, new Vector3(15, -22, 25)), null, Vector3.one, Vector3.one * 120);
+        var boundary = Model(Obj("Boundary", ((Camera)values["mainCamera"]).transform, new Vector3(15, -22, 25)), null, Vector3.one, Vector3.one * 120);
         boundary.GetComponent<BoxCollider>().isTrigger = true;
         boundary.AddComponent<Rigidbody>().useGravity = false;
         boundary.AddComponent<DestroyByBoundary>();
@@ -280,33 +225,10 @@ static class Scenes
 
     static void Challenge()
     {
-        var f = PlayField();
-        var c = f.player.AddComponent<ChallengeController>();
-        c.cubes = Cubes();
-        c.quad = f.quad;
-        c.cubeScaleY = 1.5f;
-        c.player_particle = f.landing;
-        c.prepare_particle = f.prepare;
-        c.goal_particle = f.goal;
-        c.resume_particle = f.resume;
-        c.scoretxt = f.score;
-        c.comboScore = f.combo;
-        c.waitForAddScore = 1;
-        c.catchUp = f.catchUp;
-        c.friendPicture = f.friend;
-        c.audio_jump = f.jump;
-        c.audio_down = f.down;
-        c.audio_combo = f.hit;
-        c.audio_dead = f.dead;
-        c.audio_jump1 = f.charge;
-        c.audio_jump2 = f.longCharge;
-        c.Rain = f.rain;
-        c.Snow = f.snow;
-        c.Flower = f.flower;
-        c.capCamera = f.capture;
-        c.mainCamera = f.main;
-        f.coinIcon.gameObject.SetActive(false);
-        Model(Obj("Character", f.player.transform), "Character0", Vector3.one, Vector3.one, collider: false);
+        var (player, values) = PlayField();
+        Wire<ChallengeController>(player, values);
+        ((RawImage)values["coinImage"]).gameObject.SetActive(false);
+        Model(Obj("Character", player.transform), "Character0", Vector3.one, Vector3.one, collider: false);
     }
 
     static void GameOver()
@@ -332,15 +254,20 @@ static class Scenes
         Button(canvas, "ShopButton", "Shop", g.shopButtonClick);
         Button(canvas, "RankingButton", "Ranking", g.rankingClick);
         Button(canvas, "ShareButton", "Share", g.shareClick);
-        g.LeaderboardScrollRect = Obj("Leaderboard", canvas, default, true).AddComponent<ScrollRect>();
-        g.LeaderboardPanel = Obj("LeaderboardPanel", g.LeaderboardScrollRect.transform, default, true);
-        var row = UnityEngine.Engine.NewPrefab("LeaderboardRow", true);
-        var elements = row.AddComponent<GameOverScoreElements>();
-        elements.Profile = Picture(row.transform, "Profile");
-        elements.Rank = Label(row.transform, "Rank");
-        elements.Name = Label(row.transform, "Name");
-        elements.Score = Label(row.transform, "RowScore");
-        g.LeaderboardItemPrefab = row;
+        (g.LeaderboardScrollRect, g.LeaderboardPanel, g.LeaderboardItemPrefab) = Leaderboard<GameOverScoreElements>(canvas, "LeaderboardRow");
+    }
+
+    /// <summary>A scroll view with its panel, and the prefab of a row: a picture, the rank, the name and the score.</summary>
+    static (ScrollRect, GameObject, GameObject) Leaderboard<T>(Transform canvas, string rowName) where T : Component
+    {
+        var scroll = Obj("Leaderboard", canvas, default, true).AddComponent<ScrollRect>();
+        var row = UnityEngine.Engine.NewPrefab(rowName, true);
+        Wire<T>(row, new Dictionary<string, object>
+        {
+            ["Profile"] = Picture(row.transform, "Profile"), ["Rank"] = Label(row.transform, "Rank"),
+            ["Name"] = Label(row.transform, "Name"), ["Score"] = Label(row.transform, "RowScore"),
+        });
+        return (scroll, Obj("LeaderboardPanel", scroll.transform, default, true), row);
     }
 
     static void Score()
@@ -356,15 +283,7 @@ static class Scenes
         s.LoginState = Label(canvas, "LoginState");
         s.backButton = Button(canvas, "BackButton", "Back", s.backClick);
         Button(canvas, "PostScoreButton", "Post Score", s.onPostScoreClick);
-        s.LeaderboardScrollRect = Obj("Leaderboard", canvas, default, true).AddComponent<ScrollRect>();
-        s.LeaderboardPanel = Obj("LeaderboardPanel", s.LeaderboardScrollRect.transform, default, true);
-        var row = UnityEngine.Engine.NewPrefab("ScoreRow", true);
-        var elements = row.AddComponent<ScoreElements>();
-        elements.Profile = Picture(row.transform, "Profile");
-        elements.Rank = Label(row.transform, "Rank");
-        elements.Name = Label(row.transform, "Name");
-        elements.Score = Label(row.transform, "RowScore");
-        s.LeaderboardItemPrefab = row;
+        (s.LeaderboardScrollRect, s.LeaderboardPanel, s.LeaderboardItemPrefab) = Leaderboard<ScoreElements>(canvas, "ScoreRow");
     }
 
     static void Shop()
@@ -410,34 +329,17 @@ static class Scenes
 
     static void Test()
     {
-        var f = PlayField();
-        f.player.transform.position = new Vector3(-5, 7, 0);
-        var t = f.player.AddComponent<Test>();
-        f.player.AddComponent<Animation>();
-        Model(Obj("Black Pawn", f.player.transform), "Black Pawn", Vector3.one, Vector3.one, collider: false);
+        var (player, values) = PlayField();
+        player.transform.position = new Vector3(-5, 7, 0);
+        player.AddComponent<Animation>();
+        Model(Obj("Black Pawn", player.transform), "Black Pawn", Vector3.one, Vector3.one, collider: false);
         // In the prototype the boxes fall onto the ground, and the player drops onto them after
         // the jump tween.
-        t.cubes = Cubes();
-        foreach (var cube in t.cubes) cube.AddComponent<Rigidbody>();
-        t.quad = f.quad;
-        t.player_particle = f.landing;
-        t.prepare_particle = f.prepare;
-        t.goal_particle = f.goal;
-        t.Force = 50;
-        t.DropForce = 10;
-        t.scoretxt = f.score;
-        t.comboScore = f.combo;
-        t.catchUp = f.catchUp;
-        t.audio_jump = f.jump;
-        t.audio_down = f.down;
-        t.audio_combo = f.hit;
-        t.audio_dead = f.dead;
-        t.audio_jump1 = f.charge;
-        t.audio_jump2 = f.longCharge;
-        t.friendPicture = f.friend;
-        t.testImage = Picture(f.canvas, "TestImage");
-        t.capCamera = f.capture;
-        t.mainCamera = f.main;
+        foreach (var cube in (GameObject[])values["cubes"]) cube.AddComponent<Rigidbody>();
+        values["Force"] = 50f;
+        values["DropForce"] = 10f;
+        values["testImage"] = Picture((Transform)values["canvas"], "TestImage");
+        Wire<Test>(player, values);
     }
 
     static void UIExamples()

@@ -64,16 +64,14 @@ namespace DG.Tweening
             return Make(t, duration, () => start = t.position, e => t.position = Vector3.LerpUnclamped(start, end, e));
         }
 
-        public static Tweener DOMoveY(this Transform t, float end, float duration)
+        static Tweener Float(UnityEngine.Object target, float end, float duration, Func<float> get, Action<float> set)
         {
             float start = 0;
-            return Make(t, duration, () => start = t.position.y, e =>
-            {
-                var p = t.position;
-                p.y = start + (end - start) * e;
-                t.position = p;
-            });
+            return Make(target, duration, () => start = get(), e => set(start + (end - start) * e));
         }
+
+        public static Tweener DOMoveY(this Transform t, float end, float duration) =>
+            Float(t, end, duration, () => t.position.y, y => t.position = new Vector3(t.position.x, y, t.position.z));
 
         public static Tweener DOScale(this Transform t, Vector3 end, float duration)
         {
@@ -83,16 +81,8 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform t, float end, float duration) => t.DOScale(Vector3.one * end, duration);
 
-        public static Tweener DOScaleY(this Transform t, float end, float duration)
-        {
-            float start = 0;
-            return Make(t, duration, () => start = t.localScale.y, e =>
-            {
-                var s = t.localScale;
-                s.y = start + (end - start) * e;
-                t.localScale = s;
-            });
-        }
+        public static Tweener DOScaleY(this Transform t, float end, float duration) =>
+            Float(t, end, duration, () => t.localScale.y, y => t.localScale = new Vector3(t.localScale.x, y, t.localScale.z));
 
         public static Tweener DORotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast)
         {

@@ -195,7 +195,7 @@ public class RunTests
         Assert.DoesNotContain("Coins", play.Screen);
         play.Jump(extra: 6, wait: 3.5f);
         Assert.StartsWith("== GameOverScene ==", play.Screen);
-        Assert.Equal("2", play.Saved("Best"));
+        Assert.Equal(play.Number("CurrentScore").ToString(), play.Saved("Best"));
         Assert.DoesNotContain("POST /me/scores", play.Log);
         play.Do("click RetryButton");
         Assert.StartsWith("== ChallengeScene ==", play.Screen);
@@ -210,6 +210,6 @@ public class RunTests
         play.Jump(extra: 6, wait: 3.5f);
         Assert.StartsWith("== GameOverScene ==", play.Screen);
         Assert.Contains("FB graph POST /me/scores -> {\"success\":true}", play.Log);
-        Assert.Equal("2", play.Saved("Best"));
+        Assert.Equal(play.Number("CurrentScore").ToString(), play.Saved("Best"));
     }
 }

@@ -13,7 +13,15 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() { foreach (var l in listeners.ToList()) l(); }
+        /// <summary>A listener's exception is logged and the others still run.</summary>
+        public void Invoke()
+        {
+            foreach (var listener in listeners.ToList())
+            {
+                try { listener(); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
+        }
 
         internal T CopyTo<T>(T copy) where T : UnityEvent
         {

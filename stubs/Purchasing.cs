@@ -44,7 +44,8 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
-        public bool availableToPurchase => true;
+        /// <summary>The store sells the products it was set up with.</summary>
+        public bool availableToPurchase { get; internal set; }
     }
 
     public class ProductCollection
@@ -81,8 +82,12 @@ namespace UnityEngine.Purchasing
         static bool pays;
 
         /// <summary>Reports OnInitialized with a controller whose products are the ones added.</summary>
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
-            listener.OnInitialized(new Store(listener, builder.products), new Store(listener, builder.products));
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            foreach (var product in builder.products.all) product.availableToPurchase = true;
+            var store = new Store(listener, builder.products);
+            listener.OnInitialized(store, store);
+        }
 
         /// <summary>For a test's own call only: the store knows this price for every product and pays.</summary>
         public static void PayForTests(string localizedPrice)

@@ -13,23 +13,44 @@ namespace UnityEngine
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
+        /// <summary>RGB, three bytes a pixel; nothing is drawn, so an image stays blank.</summary>
+        internal byte[] pixels;
+        internal byte[] Pixels => pixels ?? (pixels = new byte[width * height * 3]);
     }
 
     public enum TextureFormat { RGB24 }
 
-    /// <summary>Nothing is drawn: a texture holds a blank image of its size.</summary>
     public class Texture2D : Texture
     {
+        byte[] read;
+        string readFrom;
+
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
-        public void ReadPixels(Rect source, int destX, int destY) => name = RenderTexture.active?.name ?? "screen";
-        public void Apply() { }
+        /// <summary>Reads the active render texture, or the screen, into this texture's pending pixels.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var from = RenderTexture.active;
+            read = from != null ? (byte[])from.Pixels.Clone() : new byte[Screen.width * Screen.height * 3];
+            readFrom = from != null ? from.name : "screen";
+        }
 
-        /// <summary>A valid PNG of the blank image.</summary>
+        /// <summary>Makes the pixels read the texture's own.</summary>
+        public void Apply()
+        {
+            if (read == null) return;
+            pixels = read;
+            name = readFrom;
+            read = null;
+        }
+
+        /// <summary>A valid PNG of the texture's pixels.</summary>
         public byte[] EncodeToPNG()
         {
             var raw = new byte[(width * 3 + 1) * height];
+            for (int y = 0; y < height; y++)
+                Array.Copy(Pixels, y * width * 3, raw, y * (width * 3 + 1) + 1, Math.Min(width * 3, Pixels.Length - y * width * 3));
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             var header = new MemoryStream();
@@ -74,7 +95,9 @@ namespace UnityEngine
         /// <summary>Renders this camera's view, blank, into its target texture.</summary>
         public void Render()
         {
-            if (targetTexture != null) targetTexture.name = "view of " + name;
+            if (targetTexture == null) return;
+            targetTexture.pixels = new byte[targetTexture.width * targetTexture.height * 3];
+            targetTexture.name = "view of " + name;
         }
     }
 

@@ -156,7 +156,7 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        internal static GameObject Clone(GameObject original, TransformValues? at)
+        internal static GameObject Clone(GameObject original, (Vector3 position, Quaternion rotation)? at)
         {
             var copies = new Dictionary<Object, Object>();
             var root = CloneTree(original, copies);

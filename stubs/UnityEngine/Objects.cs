@@ -32,11 +32,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var t = new TransformValues { position = position, rotation = rotation };
-            return (T)(Object)Engine.Clone((GameObject)(Object)original, t);
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)(Object)Engine.Clone((GameObject)(Object)original, (position, rotation));
 
         /// <summary>Takes effect at the end of the frame, calling OnDestroy on scripts.</summary>
         public static void Destroy(Object obj)
@@ -51,12 +48,6 @@ namespace UnityEngine
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go) go.keepOnLoad = true;
         }
-    }
-
-    internal struct TransformValues
-    {
-        public Vector3 position;
-        public Quaternion rotation;
     }
 
     public sealed class GameObject : Object
@@ -133,6 +124,12 @@ namespace UnityEngine
         /// <summary>Calls the named method, private too, on each component that has it.</summary>
         public void SendMessage(string methodName, object value = null)
         {
+            if (!Send(methodName, value)) Debug.Log("SendMessage " + methodName + " has no receiver on " + name);
+        }
+
+        /// <summary>Calls the named method on each component that has it; false when none has.</summary>
+        internal bool Send(string methodName, object value)
+        {
             bool received = false;
             foreach (var component in components.ToList())
             {
@@ -141,7 +138,7 @@ namespace UnityEngine
                 received = true;
                 Engine.Call(component, method, method.GetParameters().Length == 1 ? new[] { value } : null);
             }
-            if (!received) Debug.Log("SendMessage " + methodName + " has no receiver on " + name);
+            return received;
         }
 
         public static GameObject Find(string name) => Engine.Active().FirstOrDefault(g => g.name == name);

@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        internal readonly HashSet<Collider> contacts = new HashSet<Collider>();
+        internal HashSet<Collider> contacts = new HashSet<Collider>();
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -70,7 +70,7 @@ namespace UnityEngine
         /// <summary>A force acting over one physics step changes the velocity by force / mass * step.</summary>
         public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
 
-        internal override void OnCloned() => contacts.Clear();
+        internal override void OnCloned() => contacts = new HashSet<Collider>();
     }
 
     public struct ContactPoint
@@ -172,25 +172,25 @@ namespace UnityEngine
                 body.contacts.Remove(gone);
                 if (gone && (gone.isTrigger || own.isTrigger))
                 {
-                    body.gameObject.SendTo("OnTriggerExit", gone);
-                    gone.gameObject.SendTo("OnTriggerExit", own);
+                    body.gameObject.Send("OnTriggerExit", gone);
+                    gone.gameObject.Send("OnTriggerExit", own);
                 }
             }
             foreach (var other in now.Where(c => body.contacts.Add(c)))
             {
                 if (other.isTrigger || own.isTrigger)
                 {
-                    body.gameObject.SendTo("OnTriggerEnter", other);
-                    other.gameObject.SendTo("OnTriggerEnter", own);
+                    body.gameObject.Send("OnTriggerEnter", other);
+                    other.gameObject.Send("OnTriggerEnter", own);
                     continue;
                 }
                 var o = other.bounds;
                 var point = new Vector3((Mathf.Max(b.min.x, o.min.x) + Mathf.Min(b.max.x, o.max.x)) / 2,
                     Mathf.Min(b.min.y, o.max.y), (Mathf.Max(b.min.z, o.min.z) + Mathf.Min(b.max.z, o.max.z)) / 2);
                 var contact = new[] { new ContactPoint { point = point } };
-                body.gameObject.SendTo("OnCollisionEnter", new Collision { collider = other, contacts = contact });
+                body.gameObject.Send("OnCollisionEnter", new Collision { collider = other, contacts = contact });
                 if (other.GetComponent<Rigidbody>() != null)
-                    other.gameObject.SendTo("OnCollisionEnter", new Collision { collider = own, contacts = contact });
+                    other.gameObject.Send("OnCollisionEnter", new Collision { collider = own, contacts = contact });
             }
         }
 
@@ -199,12 +199,6 @@ namespace UnityEngine
         {
             var otherBody = other.GetComponent<Rigidbody>();
             return otherBody != null && Engine.objects.IndexOf(otherBody.gameObject) < Engine.objects.IndexOf(body.gameObject);
-        }
-
-        static void SendTo(this GameObject go, string message, object argument)
-        {
-            foreach (var script in go.components.OfType<MonoBehaviour>().ToList())
-                if (script && script.gameObject.activeInHierarchy) Engine.Invoke(script, message, argument);
         }
     }
 }

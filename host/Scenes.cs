@@ -131,7 +131,6 @@ static class Scenes
 
         var start = Obj("StartController").AddComponent<StartController>();
         start.audio_start = Clip("start");
-        Obj("BackListener").AddComponent<BackListener>();
         Label(canvas, "Title", "JUMP JUMP").gameObject.AddComponent<TimedObjectDestructor>();
         start.PlayButton = auto.playButton = Button(canvas, "PlayButton", "Play", start.startButtonClick);
         start.ShopButton = auto.shopButton = Button(canvas, "ShopButton", "Shop", start.shopButtonClick);
@@ -238,6 +237,7 @@ static class Scenes
         var g = Obj("goController").AddComponent<GameOverController>();
         g.gameObject.AddComponent<GameOverListener>();
         Obj("SJAdManager").AddComponent<SJAdManager>();
+        Obj("BackListener").AddComponent<BackListener>();
         g.background = Picture(canvas, "Background");
         var panel = Obj("ScorePanel", canvas, default, true);
         panel.SetActive(false);
@@ -292,6 +292,7 @@ static class Scenes
         var shop = Obj("ShopController").AddComponent<ShopController>();
         Obj("SJAdManager").AddComponent<SJAdManager>();
         Obj("IAPManager").AddComponent<IAPManager>();
+        Obj("BackListener").AddComponent<BackListener>();
         shop.coinText = Label(canvas, "Coins");
         shop.rewardText = Label(canvas, "RewardText");
         shop.watchVideo = Button(canvas, "WatchVideo", "Watch Video", shop.watchVideoClick);

@@ -46,6 +46,8 @@ public class ShopTests
         play.Do("click ShopButton");
         play.AssertShows("button Unlock#4 \"Selected\"", "button Unlock#5 \"Select\"", "button Unlock#11 \"Unlocked\" (disabled)", "button Unlock#1 \"Unlock\"");
         Assert.StartsWith("== GameOverScene ==", play.Do("click BackButton"));
+        play.Do("back", "popup Ok");
+        Assert.True(play.Quit);
     }
 
     [Fact]

@@ -628,6 +628,10 @@ public class ChallengeController : MonoBehaviour {
 
                                     var entry = scores[i] as Dictionary<string, object>;
                                     var user = entry["user"] as Dictionary<string, object>;
+                                    if (string.Equals((string)user["id"], AccessToken.CurrentAccessToken.UserId))
+                                    {
+                                        continue;
+                                    }
                                     if (GameStateManager.FriendImages.TryGetValue((string)user["id"], out value))
                                     {
                                         friendPicture.texture = value;

@@ -523,6 +523,9 @@ public class PlayerController : MonoBehaviour {
 							if (i < startIndex && score > GraphUtil.GetScoreFromEntry (scores [i])) {
 								Dictionary<string, object> entry = (Dictionary<string, object>)scores [i];
 								Dictionary<string, object> user = (Dictionary<string, object>)entry ["user"];
+								if (string.Equals ((string)user ["id"], AccessToken.CurrentAccessToken.UserId)) {
+									continue;
+								}
 								Texture userImage;
 								if (GameStateManager.FriendImages.TryGetValue ((string)user ["id"], out userImage)) {
 									friendPicture.texture = userImage;
@@ -551,8 +554,6 @@ public class PlayerController : MonoBehaviour {
 								Dictionary<string, object> entry = (Dictionary<string, object>)scores [i];
 								Dictionary<string, object> user = (Dictionary<string, object>)entry ["user"];
 								string userId = (string)user ["id"];
-								// The player's own entry is skipped here; the z branch has no such
-								// check.
 								if (string.Equals (userId, AccessToken.CurrentAccessToken.UserId)) {
 									continue;
 								}
@@ -815,11 +816,7 @@ public class PlayerController : MonoBehaviour {
 		int current = Macros.GetInstance ().score;
 		int best = PlayerPrefs.GetInt("Best");
 		Debug.Log ("current " + current + "best "+best);
-		// The best score is updated here, before the scene changes.
-		if (current > best) {
-			PlayerPrefs.SetInt ("Best", current);
-		}
-		showGameOverScene ();
+		postHighScore ();
 		
 	}
 

@@ -268,6 +268,9 @@ public class Test : MonoBehaviour {
 										Dictionary<string, object> user = (Dictionary<string, object>)entry["user"];
 										string id = (string)user["id"];
 										
+										if(String.Equals(id,AccessToken.CurrentAccessToken.UserId)) {
+											continue;
+										}
 										Texture tex;
 										if (GameStateManager.FriendImages.TryGetValue(id, out tex)) {
 											friendPicture.texture = tex;

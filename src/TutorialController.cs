@@ -556,6 +556,10 @@ public class TutorialController : MonoBehaviour
                         {
                             var currentScore = ((Dictionary<string, object>)scores[i]);
                             var user = (Dictionary<string, object>)currentScore["user"];
+                            if (string.Equals((string)user["id"], AccessToken.CurrentAccessToken.UserId))
+                            {
+                                continue;
+                            }
                             Texture image;
                             if (GameStateManager.FriendImages.TryGetValue((string)user["id"], out image))
                             {

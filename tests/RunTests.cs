@@ -116,7 +116,7 @@ public class RunTests
     [Fact]
     public void Passing_a_friends_score_shows_their_picture_and_pass()
     {
-        var graph = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\"}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 1}]}";
+        var graph = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\", \"score\": 1}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 0}]}";
         var play = Started(graph: graph);
         play.Jump(extra: 6, wait: 3.5f);
         play.Do("click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");
@@ -201,11 +201,13 @@ public class RunTests
         Assert.StartsWith("== ChallengeScene ==", play.Screen);
     }
 
-    [Fact]
-    public void A_beaten_challenge_best_is_posted_when_signed_in_with_publish_permission()
+    [Theory]
+    [InlineData("MainScene")]
+    [InlineData("ChallengeScene")]
+    public void A_beaten_best_is_posted_when_signed_in_with_publish_permission(string scene)
     {
-        var play = new Play("ChallengeScene", graph: MenuTests.Graph);
-        play.Do("hold 0.12", "wait 3.5", "click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");
+        var play = new Play(scene, graph: MenuTests.Graph);
+        play.Do("wait 1", "hold 0.12", "wait 3.5", "click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");
         play.Jump();
         play.Jump(extra: 6, wait: 3.5f);
         Assert.StartsWith("== GameOverScene ==", play.Screen);

@@ -9,7 +9,8 @@ public static class FBGraph
     static List<object> invitableFriends = new List<object>();
 
     /// <summary>
-    /// Stores the player's first name and picture, then tells the menu, when it is open.
+    /// Stores the player's first name and picture, then tells the menu or redraws the score screen,
+    /// whichever is open.
     /// </summary>
     public static void GetPlayerInfo()
     {
@@ -27,6 +28,7 @@ public static class FBGraph
                 if (picture.Error == null)
                     GameStateManager.UserTexture = picture.Texture;
                 TellMenu(picture.Error == null);
+                RedrawScores();
             });
         });
     }

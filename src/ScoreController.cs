@@ -117,10 +117,9 @@ public class ScoreController : MonoBehaviour
 		
 		if (FB.IsLoggedIn) {
 			FB.LogOut ();
-		} else {
-			LoginState.text = "Please Login to look up";
-			LoginButton.SetActive (true);
 		}
+		LoginState.text = "Please Login to look up";
+		LoginButton.SetActive (true);
 	}
 
 	private static MNPopup.MNPopupAction cn;

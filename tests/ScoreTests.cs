@@ -20,6 +20,23 @@ public class ScoreTests
         Assert.StartsWith("== GameOverScene ==", play.Do("click BackButton"));
     }
 
+    [Fact]
+    public void A_leftover_session_is_logged_out_and_Login_is_offered()
+    {
+        var play = new Play("ScoreScene", graph: "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\"}, \"session\": true}");
+        play.Do("wait 0.1");
+        Assert.Contains("FB: logged out", play.Log);
+        play.AssertShows("text LoginState: Please Login to look up", "button LoginButton \"Login\"");
+    }
+
+    [Fact]
+    public void The_welcome_shows_when_nobody_has_a_score_yet()
+    {
+        var play = new Play("ScoreScene", graph: "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\"}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\"}]}");
+        play.Do("wait 0.1", "click LoginButton", "wait 0.1");
+        play.AssertShows("text WelcomeText: Welcome Ann!", "image Profile: picture of Ann Lee");
+    }
+
     [Theory]
     [InlineData(40, "40")]
     [InlineData(5, "12")]

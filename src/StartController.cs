@@ -28,15 +28,15 @@ public class StartController : MonoBehaviour {
 		
 		Macros.GetInstance ().debug = false;
 		
-		// When the SDK is already initialised the login button is hidden whether or not the player
-		// is logged in.
+		// When the SDK is already initialised the login button is hidden for a logged-in player and
+		// shown otherwise.
 		if (!FB.IsInitialized) {
 			FB.Init (InitCallback, null);
 
 		} else if (FB.IsLoggedIn) {
 			LoginButton.gameObject.SetActive (false);			
 		} else {
-			LoginButton.gameObject.SetActive (false);		
+			LoginButton.gameObject.SetActive (true);		
 		}
 	}
 
@@ -108,13 +108,15 @@ public class StartController : MonoBehaviour {
 		Debug.Log("login click");
 		Debug.Log("publish action " + FBLogin.HavePublishActions);
 		// Play and Shop stay disabled until OnLoginComplete or one of the OnLoadingComplete
-		// handlers re-enables them. This also happens when no prompt is shown because publish
-		// permission is already held.
+		// handlers re-enables them. With publish permission already held no prompt is shown and
+		// the sign-in counts as complete, so the fetch runs again.
 		LoginButton.interactable = false;
 
 		if (!FBLogin.HavePublishActions) {
 			FBLogin.PromptForPublish(OnLoginComplete);
-			}
+		} else {
+			OnLoginComplete ();
+		}
 		PlayButton.interactable = false;
 		ShopButton.interactable = false;
 
@@ -145,10 +147,10 @@ public class StartController : MonoBehaviour {
 			LoginButton.interactable = true;
 			
 		} else {
-			// Unlike the score screen, no scores are requested here.
 			FBGraph.GetPlayerInfo ();
 			FBGraph.GetFriends ();
 			FBGraph.GetInvitableFriends ();
+			FBGraph.GetScores ();
 			Debug.Log("score is ready" + GameStateManager.ScoresReady);
 			
 		}
@@ -177,6 +179,7 @@ public class StartController : MonoBehaviour {
 		loadingState.CrossFadeAlpha (0,1,true);
 
 		PlayButton.interactable = true;
+		ShopButton.interactable = true;
 		// The login button is shown again so the player can retry.
 		LoginButton.gameObject.SetActive (true);
 		LoginButton.interactable = true;

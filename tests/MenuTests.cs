@@ -39,12 +39,13 @@ public class MenuTests
         Assert.StartsWith("== TutorialScene ==", new Play("MenuScene").Do("click PlayButton"));
         Assert.StartsWith("== MainScene ==", new Play("MenuScene", save: "tutorialCompelete=yes").Do("click PlayButton"));
         Assert.StartsWith("== ShopScene ==", new Play("MenuScene").Do("click ShopButton"));
+        Assert.Contains("button LoginButton \"Login\"", new Play("MenuScene").Do("wait 0.1", "click ShopButton", "click BackButton"));
     }
 
     [Fact]
     public void Login_disables_the_buttons_while_loading_then_loads_the_player_and_hides_itself()
     {
-        var play = new Play("MenuScene", graph: Graph);
+        var play = new Play("MenuScene", "tutorialCompelete=yes", Graph);
         play.Do("click LoginButton");
         play.AssertShows("text LoadingText: Loading...", "button PlayButton \"Play\" (disabled)", "button ShopButton \"Shop\" (disabled)",
             "button LoginButton \"Login\" (disabled)");
@@ -52,17 +53,22 @@ public class MenuTests
         play.AssertShows("text LoadingState: Loading Success", "button PlayButton \"Play\"", "button ShopButton \"Shop\"");
         Assert.DoesNotContain("LoginButton", play.Screen);
         Assert.Contains("FB graph GET /me/invitable_friends -> {\"data\":[{\"id\":\"4\",\"name\":\"Di Ek\"}]}", play.Log);
+        play.Do("click PlayButton", "wait 1", "hold 0.12", "wait 3.5", "click RankingButton");
+        play.AssertShows("text Name#1: Ed");
     }
 
     [Theory]
     [InlineData("Offline", "text LoadingState: Loading Fail")]
     [InlineData("CancelSignIn", "button ShopButton \"Shop\"")]
-    public void A_failed_fetch_or_a_cancelled_login_gives_the_login_back(string setting, string shown)
+    public void A_failed_fetch_or_a_cancelled_login_gives_every_button_back_and_Login_retries(string setting, string shown)
     {
         var play = new Play("MenuScene", graph: Graph);
         play.Set("Facebook.Unity.Graph", setting, true);
         play.Do("click LoginButton", "wait 0.1");
-        play.AssertShows(shown, "button PlayButton \"Play\"", "button LoginButton \"Login\"");
+        play.AssertShows(shown, "button PlayButton \"Play\"", "button ShopButton \"Shop\"", "button LoginButton \"Login\"");
         Assert.DoesNotContain("LoadingText", play.Screen);
+        play.Set("Facebook.Unity.Graph", setting, false);
+        play.Do("click LoginButton", "wait 0.1");
+        play.AssertShows("text LoadingState: Loading Success", "button ShopButton \"Shop\"");
     }
 }

@@ -30,6 +30,7 @@ public class AutoGameController : MonoBehaviour {
 	private GameController gameController;
 	private GameObject currentCube;
 	private GameObject nextCube;
+	private GameObject previousCube;
 	private Vector3 currentCubeScale;
 	private Vector3 nextPos;
 	private Vector3 currentPos;
@@ -133,10 +134,12 @@ public class AutoGameController : MonoBehaviour {
 		} else {
 			transform.DORotate (new Vector3 (0, 0, 360), 0.4f, RotateMode.FastBeyond360);
 		}
-		yield return StartCoroutine (JumpContinue ());
+		StartCoroutine (JumpContinue ());
 	}
 	void creatbox(Vector3 trans){
 		if(count != 0){
+			Destroy (previousCube);
+			previousCube = currentCube;
 			currentCube = nextCube;
 			currentCube.name = "currentCube";
 			currentCubeScale = currentCube.transform.localScale;

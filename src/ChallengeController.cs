@@ -64,6 +64,7 @@ public class ChallengeController : MonoBehaviour {
 	bool isPlayOver;
 	bool isShownFriend;
 	bool ispreover;
+	bool isScreenShot;
 	Vector3 currentCubeScale;
 	GameController gameController;
 
@@ -82,7 +83,7 @@ public class ChallengeController : MonoBehaviour {
     Vector3 weatherEffectOffset;
 
     //start scene
-    List<object> scores;
+    List<object> scores = new List<object>();
 
     public Camera capCamera;
     public Camera mainCamera;
@@ -169,6 +170,7 @@ public class ChallengeController : MonoBehaviour {
                 yvalue = new Vector3(-3f, 0f, 0f);
             }
 
+            weatherEffectOffset = Rain.transform.position - mainCamera.transform.position;
             this.mainCamera.transform.position = (currentPos - Macros.GetInstance().cameraOffset) + yvalue;
             this.capCamera.transform.position = (currentPos - Macros.GetInstance().cameraOffset) + yvalue;
         }
@@ -228,7 +230,7 @@ public class ChallengeController : MonoBehaviour {
 			mainCamera.transform.position = Vector3.Lerp (this.mainCamera.transform.position, 
 				currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3);
 
-			this.capCamera.transform.position = Vector3.Lerp (this.mainCamera.transform.position, 
+			this.capCamera.transform.position = Vector3.Lerp (this.capCamera.transform.position, 
 				currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3);
 			
 			if (Rain.activeSelf == true) 
@@ -557,8 +559,9 @@ public class ChallengeController : MonoBehaviour {
 		ContactPoint ctp = col.contacts [0];
 
 		//game over
-		if (col.transform.tag == "plane") 
+		if (col.transform.tag == "plane" && !isScreenShot) 
 		{
+				isScreenShot = true;
 				canTouch = false;
 				myrigidbody.useGravity = true; 
 				audioSource.Stop();
@@ -956,14 +959,8 @@ public class ChallengeController : MonoBehaviour {
 
     public void onPostComplete()
     {
-        // The scene loads only after a post that succeeded.
-        if (GameStateManager.igraphResult != null)
-        {
-            if (GameStateManager.igraphResult.Error == null)
-            {
-                this.showGameOverScene();
-            }
-        }
+        // The scene loads once the post has answered, whether or not it succeeded.
+        this.showGameOverScene();
     }
 
     #region the area of catching weather effects

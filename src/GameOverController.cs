@@ -96,6 +96,7 @@ public class GameOverController : MonoBehaviour {
 		tex.Apply();
 
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy (tex);
 		shareState.text = "Sharing...";
 		var wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");
@@ -234,11 +235,13 @@ public class GameOverController : MonoBehaviour {
 						Debug.Log("++++++ " + start);
 						GameObject itemTemplateClone = Instantiate(LeaderboardItemPrefab);
 						GameOverScoreElements itemTemplateScript = itemTemplateClone.GetComponent<GameOverScoreElements>();
-						// The clone is created before this check, so an out-of-range index leaves
-						// an unparented instance in the scene.
+						// The clone is created before this check, so a clone for an out-of-range
+						// index is destroyed.
 						if (start < scores.Count) {
 							itemTemplateScript.Setup(start + 1, scores[start]);
 							itemTemplateScript.transform.SetParent(LeaderboardPanel.transform, false);
+						} else {
+							Destroy(itemTemplateClone);
 						}
 
 					}

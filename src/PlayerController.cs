@@ -84,6 +84,7 @@ public class PlayerController : MonoBehaviour {
 
 	//record whther ispreover
 	private bool ispreover;
+	private bool isScreenShot;
 
 	private GameObject previousCube;
 	private GameObject currentCube;
@@ -92,7 +93,7 @@ public class PlayerController : MonoBehaviour {
 	private GameObject coin;
 
 	//facebook scoress array
-	private List<object> scores;
+	private List<object> scores = new List<object>();
 
 	public Camera capCamera;
 	public Camera mainCamera;
@@ -171,6 +172,7 @@ public class PlayerController : MonoBehaviour {
 				yvalue = new Vector3 (-3f, 0f, 0f);
 			}
 
+			weatherEffectOffset = Rain.transform.position - mainCamera.transform.position;
 			mainCamera.transform.position = currentPos - Macros.GetInstance ().cameraOffset + yvalue;
 			capCamera.transform.position = currentPos - Macros.GetInstance ().cameraOffset + yvalue;
 			return;
@@ -242,7 +244,7 @@ public class PlayerController : MonoBehaviour {
 			mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3); 
 			// The capture camera follows the main camera, so the death screenshot matches the
 			// view.
-			capCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3); 
+			capCamera.transform.position = Vector3.Lerp(capCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3); 
 			if (Rain.activeSelf) {
 				Rain.transform.position = mainCamera.transform.position + weatherEffectOffset;
 			}
@@ -470,7 +472,8 @@ public class PlayerController : MonoBehaviour {
 		StopCoroutine ("addSpecialScore");
 		ContactPoint contact = col.contacts[0];
 		//when player collide with panle , game over!
-		if (col.transform.tag == "plane") {
+		if (col.transform.tag == "plane" && !isScreenShot) {
+			isScreenShot = true;
 			canTouch = false;
 
 			myrigidbody.useGravity = true;
@@ -866,14 +869,8 @@ public class PlayerController : MonoBehaviour {
 
     public void onPostComplete()
     {
-        // Moves on only after a successful post; on an error this stays on the current scene.
-        if (GameStateManager.igraphResult != null)
-        {
-            if (GameStateManager.igraphResult.Error == null)
-            {
-                showGameOverScene();
-            }
-        }
+        // Moves on once the post has answered, whether or not it succeeded.
+        showGameOverScene();
         
     }
 

@@ -125,6 +125,6 @@ public class QuadController : MonoBehaviour
             }
         }
 
-        yield return StartCoroutine(ChangeColors());
+        StartCoroutine(ChangeColors());
     }
 }

@@ -63,7 +63,7 @@ public class Test : MonoBehaviour {
 	private GameObject nextCube;
 	private Vector3 currentCubeScale;
 
-	private List<object> scores;
+	private List<object> scores = new List<object>();
 	private Button testButton;
 	private bool isShownFriend = false;
 	public RawImage friendPicture;
@@ -155,14 +155,14 @@ public class Test : MonoBehaviour {
 		// steps are sized for 60 fps.
 		currentFrame = Time.frameCount / (Time.time);
 
-		Jump(nextPos);
+		if(canTouch) Jump(nextPos);
 
 		if(Macros.GetInstance().replaceCamera) {
 			// Eases towards the target by 3.5 * deltaTime of the remaining distance each frame.
-			// The capture camera follows the main camera's position so the screenshot matches the
-			// view.
+			// The capture camera eases the same way from its own position, so the screenshot
+			// matches the view.
 			mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - cameraOffset + yvalue, Time.deltaTime * 3.5f);
-			capCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - cameraOffset + yvalue, Time.deltaTime * 3.5f);
+			capCamera.transform.position = Vector3.Lerp(capCamera.transform.position, currentPos - cameraOffset + yvalue, Time.deltaTime * 3.5f);
 		}
     }
 
@@ -207,7 +207,8 @@ public class Test : MonoBehaviour {
 		// Only the first contact point is used, to place the landing particles.
 		ContactPoint contact = col.contacts[0];
 
-		if(col.transform.tag == "plane") {
+		if(col.transform.tag == "plane" && !isScreenShot) {
+			isScreenShot = true;
 			canTouch = false;
 			audioSource.Stop();
 			audioSource.PlayOneShot(audio_dead);
@@ -660,8 +661,7 @@ public class Test : MonoBehaviour {
 		if(tempScore > highScore) {
 			highScore = tempScore;
 			if(FB.IsInitialized) {
-				// On this path the scene changes only in onPostComplete, and only when the post
-				// returns without an error.
+				// On this path the scene changes in onPostComplete, once the post has answered.
 				if(FB.IsLoggedIn && FBLogin.HavePublishActions) {
 					FBShare.PostScore(highScore, onPostComplete);
 				}
@@ -690,10 +690,6 @@ public class Test : MonoBehaviour {
 
         public void onPostComplete() {
         	Debug.Log("onPostComplete "+GameStateManager.igraphResult);
-        	if(GameStateManager.igraphResult!=null) {
-        		if(GameStateManager.igraphResult.Error == null) {
-        				showGameOverScene();
-        		}
-        	}
+        	showGameOverScene();
         }
 }

@@ -83,7 +83,7 @@ public class TutorialController : MonoBehaviour
 
     private List<int> shopCubeIndex = new List<int>();
 
-    private List<object> scores;
+    private List<object> scores = new List<object>();
     //camera
     public Camera capCamera;
     public Camera mainCamera;
@@ -179,7 +179,7 @@ public class TutorialController : MonoBehaviour
         if(Macros.GetInstance().replaceCamera)
         {
 			mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3f);
-			capCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3f);
+			capCamera.transform.position = Vector3.Lerp(capCamera.transform.position, currentPos - Macros.GetInstance().cameraOffset + yvalue, Time.deltaTime * 3f);
         }
 
         AndroidBackButton();
@@ -543,8 +543,8 @@ public class TutorialController : MonoBehaviour
                     score = score + 1;
                 }
 
-                // scores is set in Start only when the SDK is logged in and the scores exist; if
-                // ScoresReady is true without that, scores is null here.
+                // scores is taken in Start only when the SDK is logged in and the scores exist;
+                // otherwise it stays empty.
                 if (GameStateManager.ScoresReady && scores.Count > 0)
                 {
                     for (int i = 0; i < scores.Count; i++)

@@ -8,7 +8,9 @@ public class PieceTests
     public void The_prototype_jumps_with_forces_scores_a_combo_and_a_bonus_and_saves_the_best_on_a_fall()
     {
         var play = new Play("Test");
-        play.Do("wait 2", "hold 0.12", "wait 2");
+        play.Do("wait 2", "hold 0.12", "wait 0.2", "hold 0.5");
+        Assert.True(play.Top("currentCube") > 2.95f, "a hold in the air squashed the box:\n" + play.Screen);
+        play.Do("wait 1.3");
         play.AssertShows("text Score: 2", "text ComboScore: +2");
         for (int i = 0; i < 8 && !play.Shows("text ComboScore: +100"); i++)
             play.Do("hold 0.12", "wait 3");

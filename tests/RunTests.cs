@@ -113,11 +113,14 @@ public class RunTests
         play.AssertShows("text Score: " + (landed + 20), "text ComboScore: +20");
     }
 
-    [Fact]
-    public void Passing_a_friends_score_shows_their_picture_and_pass()
+    [Theory]
+    [InlineData("MainScene")]
+    [InlineData("ChallengeScene")]
+    public void Passing_a_friends_score_shows_their_picture_and_pass(string scene)
     {
         var graph = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\", \"score\": 1}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 0}]}";
-        var play = Started(graph: graph);
+        var play = new Play(scene, Played, graph);
+        play.Do("wait 1");
         play.Jump(extra: 6, wait: 3.5f);
         play.Do("click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");
         play.Jump();
@@ -202,16 +205,19 @@ public class RunTests
     }
 
     [Theory]
-    [InlineData("MainScene")]
-    [InlineData("ChallengeScene")]
-    public void A_beaten_best_is_posted_when_signed_in_with_publish_permission(string scene)
+    [InlineData("MainScene", "{\"success\":true}")]
+    [InlineData("ChallengeScene", "{\"success\":true}")]
+    [InlineData("MainScene", "offline")]
+    [InlineData("ChallengeScene", "offline")]
+    public void A_beaten_best_is_posted_when_signed_in_with_publish_permission_and_game_over_follows_its_answer(string scene, string answer)
     {
         var play = new Play(scene, graph: MenuTests.Graph);
         play.Do("wait 1", "hold 0.12", "wait 3.5", "click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");
         play.Jump();
+        play.Set("Facebook.Unity.Graph", "Offline", answer == "offline");
         play.Jump(extra: 6, wait: 3.5f);
         Assert.StartsWith("== GameOverScene ==", play.Screen);
-        Assert.Contains("FB graph POST /me/scores -> {\"success\":true}", play.Log);
+        Assert.Contains("FB graph POST /me/scores -> " + answer, play.Log);
         Assert.Equal(play.Number("CurrentScore").ToString(), play.Saved("Best"));
     }
 }

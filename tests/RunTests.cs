@@ -5,6 +5,8 @@ using Xunit;
 public class RunTests
 {
     const string Played = "tutorialCompelete=yes";
+    // The player's own entry ranks just above a friend's, so a first landing passes both.
+    internal const string OwnAboveFriend = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\", \"score\": 1}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 0}]}";
 
     static Play Started(string save = Played, string graph = null)
     {
@@ -118,8 +120,7 @@ public class RunTests
     [InlineData("ChallengeScene")]
     public void Passing_a_friends_score_shows_their_picture_and_pass(string scene)
     {
-        var graph = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\", \"score\": 1}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 0}]}";
-        var play = new Play(scene, Played, graph);
+        var play = new Play(scene, Played, OwnAboveFriend);
         play.Do("wait 1");
         play.Jump(extra: 6, wait: 3.5f);
         play.Do("click RankingButton", "click LoginButton", "wait 0.1", "click BackButton", "click RetryButton", "wait 1");

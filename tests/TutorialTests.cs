@@ -30,8 +30,7 @@ public class TutorialTests
     [Fact]
     public void A_landing_past_a_friends_score_shows_their_picture_never_the_players_own()
     {
-        var graph = "{\"me\": {\"id\": \"1\", \"name\": \"Ann Lee\", \"score\": 1}, \"friends\": [{\"id\": \"2\", \"name\": \"Bo Chan\", \"score\": 0}]}";
-        var play = new Play("MenuScene", graph: graph);
+        var play = new Play("MenuScene", graph: RunTests.OwnAboveFriend);
         play.Do("click LoginButton", "wait 0.1", "click PlayButton", "wait 1");
         play.Jump();
         play.AssertShows("text CatchUp: pass", "image FriendPicture: picture of Bo Chan");

@@ -59,7 +59,7 @@ public class AutoGameController : MonoBehaviour {
     }
 
 	void creatOriginBox(Vector3 pos){
-		currentCube = (GameObject)Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], pos, Quaternion.identity);
+		currentCube = Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], pos, Quaternion.identity);
 		currentCubeScale = currentCube.transform.localScale;
 	}
 	void OnCollisionEnter (Collision col) {
@@ -166,7 +166,7 @@ public class AutoGameController : MonoBehaviour {
 			}
 		}
 
-		nextCube = (GameObject)Instantiate(cubes[UnityEngine.Random.Range (0, cubes.Length)], trans+cube_pos , Quaternion.identity);
+		nextCube = Instantiate(cubes[UnityEngine.Random.Range (0, cubes.Length)], trans+cube_pos , Quaternion.identity);
 		nextCube.name = "nextCube";
 		currentPos = trans;
 		nextPos = trans + cube_pos;

@@ -536,9 +536,9 @@ public class ChallengeController : MonoBehaviour {
 			
 			// The squashed current box springs back to its saved scale and position while the
 			// player is in the air.
-			currentCube.transform.DOScale(new Vector3(currentCubeScale.x, currentCubeScale.y, currentCubeScale.z),0.4f)
+			currentCube.transform.DOScale(currentCubeScale,0.4f)
 				.SetEase(Ease.OutBounce,10);
-			currentCube.transform.DOMove (new Vector3 (this.currentPos.x, this.currentPos.y, this.currentPos.z),0.4f).SetEase(Ease.OutBounce, 10);
+			currentCube.transform.DOMove (this.currentPos,0.4f).SetEase(Ease.OutBounce, 10);
 
 			// startTime must be reset here, or the next press would measure from this jump. The 0
 			// value is what Jump treats as "no press yet".
@@ -604,7 +604,7 @@ public class ChallengeController : MonoBehaviour {
                     if (Mathf.Abs(transform.position.z - nextPos.z) < 0.5)
                     {
 
-                        goal_particle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                        goal_particle.transform.position = transform.position;
                         goal_particle.Play();
                         audioSource.PlayOneShot(audio_combo);
                         combo++;
@@ -655,7 +655,7 @@ public class ChallengeController : MonoBehaviour {
                     if (Mathf.Abs(Mathf.Abs(transform.position.x) - Mathf.Abs(nextPos.x)) < 0.5)
                     {
 
-                        goal_particle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                        goal_particle.transform.position = transform.position;
                         goal_particle.Play();
                         audioSource.PlayOneShot(audio_combo);
                         combo++;

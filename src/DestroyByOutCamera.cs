@@ -22,8 +22,8 @@ public class DestroyByOutCamera : MonoBehaviour {
 		Debug.Log ("destroy " + transform.position + " " + gameController.currentPos);
 
 		if(this.gameObject != null){
-			if (transform.position.z > (float)1) {
-				if (transform.position.y < (float)1) {
+			if (transform.position.z > 1) {
+				if (transform.position.y < 1) {
 					if ((gameController.currentPos.z - transform.position.z) > 20) {
 						Destroy (this.gameObject);
 					}
@@ -32,7 +32,7 @@ public class DestroyByOutCamera : MonoBehaviour {
 		}
 		if(this.gameObject != null){
 			if (transform.position.x < -6) {
-				if (transform.position.y < (float)1) {
+				if (transform.position.y < 1) {
 					if ((Mathf.Abs(gameController.currentPos.x) - Mathf.Abs(transform.position.x)) > 20) {
 						Destroy (this.gameObject);
 					}

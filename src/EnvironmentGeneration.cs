@@ -24,11 +24,11 @@ public class EnvironmentGeneration : MonoBehaviour {
 
 	public void createOriginGrass(){
 		for(int i=0;i<10;i++){
-			GameObject grass = (GameObject)Instantiate(grassSingle, new Vector3(0+Random.Range(originXmin, originXmax), 0f, 0+Random.Range(originZmin, originZmax)), new Quaternion(0, 0+Random.Range(0f, 1f), 0, 0.7f));
-			GameObject grass2 = (GameObject)Instantiate(grassMultipe, new Vector3(0+Random.Range(originXmin, originXmax), 0f, 0+Random.Range(originZmin, originZmax)), new Quaternion(0, 0+Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(grassSingle, new Vector3(Random.Range(originXmin, originXmax), 0f, Random.Range(originZmin, originZmax)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(grassMultipe, new Vector3(Random.Range(originXmin, originXmax), 0f, Random.Range(originZmin, originZmax)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
 		}
 		for(int i=0;i<5;i++){
-			GameObject grass = (GameObject)Instantiate(flowerSingle, new Vector3(0+Random.Range(originXmin, originXmax), 0f, 0+Random.Range(originZmin, originZmax)), new Quaternion(0, 0+Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(flowerSingle, new Vector3(Random.Range(originXmin, originXmax), 0f, Random.Range(originZmin, originZmax)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
 		}
 	}
 
@@ -53,11 +53,11 @@ public class EnvironmentGeneration : MonoBehaviour {
 			toX = originXmin;
 		}
 		for(int i=0;i<2;i++){
-			GameObject grass = (GameObject)Instantiate(grassSingle, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
-			GameObject grass2 = (GameObject)Instantiate(grassMultipe, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(grassSingle, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(grassMultipe, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
 		}
 		for(int i=0;i<1;i++){
-			GameObject grass = (GameObject)Instantiate(flowerSingle, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
+			Instantiate(flowerSingle, new Vector3(Random.Range(toX, fromX), 0f, Random.Range(fromZ, toZ)), new Quaternion(0, Random.Range(0f, 1f), 0, 0.7f));
 		}
 
 		if(x!=0){

@@ -160,7 +160,7 @@ public class PlayerController : MonoBehaviour {
 			currentCubeScale = currentCube.transform.localScale;
 			currentPos = currentCube.transform.position;
 			nextPos = nextCube.transform.position;
-			GameObject clone = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f)) as GameObject;
+			GameObject clone = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f));
 			clone.transform.SetParent (transform);
 			resume_particle.transform.position = new Vector3 (currentPos.x, 3f, currentPos.z);
 			resume_particle.Play ();
@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour {
 
             //create player1
             Debug.Log ("current player " + PlayerPrefs.GetInt ("currentPlayer") + " " + transform.position + " " + transform.rotation);
-			GameObject cl1 = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f)) as GameObject;
+			GameObject cl1 = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f));
 			cl1.transform.SetParent (transform);
 			resume_particle.transform.position = new Vector3 (-5f, 3f, 0);
 			resume_particle.Play ();
@@ -509,7 +509,7 @@ public class PlayerController : MonoBehaviour {
 					// three centre hits in a row give +2, +4, +6. A normal landing resets combo to
 					// 0 and adds 1.
 					if (Mathf.Abs (transform.position.z - nextPos.z) < 0.5) {
-						goal_particle.transform.position = new Vector3 (transform.position.x, transform.position.y, transform.position.z);
+						goal_particle.transform.position = transform.position;
 						goal_particle.Play ();
 						audioSource.PlayOneShot (audio_combo);
 						combo++;
@@ -542,7 +542,7 @@ public class PlayerController : MonoBehaviour {
 					creatbox (col.transform.position);
 				} else {
 					if (Mathf.Abs (Mathf.Abs (transform.position.x) - Mathf.Abs (nextPos.x)) < 0.5) {
-						goal_particle.transform.position = new Vector3 (transform.position.x, transform.position.y, transform.position.z);
+						goal_particle.transform.position = transform.position;
 						goal_particle.Play ();
 						audioSource.PlayOneShot (audio_combo);
 						combo++;

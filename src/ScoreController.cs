@@ -192,7 +192,7 @@ public class ScoreController : MonoBehaviour
 			}
 			
 			for(int i=0;i<scores.Count;i++) {
-				GameObject newEntry = Instantiate(LeaderboardItemPrefab) as GameObject;
+				GameObject newEntry = Instantiate(LeaderboardItemPrefab);
 				ScoreElements entryScript = newEntry.GetComponent<ScoreElements>();
 				// Ranks are 1-based, so scores[0] is shown as rank 1.
 				entryScript.Setup(i + 1, scores[i]);

@@ -71,10 +71,10 @@ public class ShopController : MonoBehaviour {
 		Debug.Log ("length " + items.Length);
 		for (int i=0;i < items.Length;i++) {
 			
-			GameObject newShopItem = Instantiate(shopItemPrefabs) as GameObject;
+			GameObject newShopItem = Instantiate(shopItemPrefabs);
 			ShopElements itemScript = newShopItem.GetComponent<ShopElements>();
 			// Setup receives a new instance of the item prefab, not the asset itself.
-			GameObject shopItemTem = Instantiate(items[i]) as GameObject;
+			GameObject shopItemTem = Instantiate(items[i]);
 			
 			itemScript.Setup (i, shopItemTem);
 			itemScript.transform.SetParent(shopPanel.transform,false);

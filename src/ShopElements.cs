@@ -172,7 +172,7 @@ public class ShopElements : MonoBehaviour {
         {
             // Assumes the panel's i-th ShopElements child was set up with index i, since
             // shopComp[i] is paired with key i.
-            ShopElements[] shopComp = shopObject.GetComponent<ShopController>().shopPanel.GetComponentsInChildren<ShopElements>() as ShopElements[];
+            ShopElements[] shopComp = shopObject.GetComponent<ShopController>().shopPanel.GetComponentsInChildren<ShopElements>();
             Debug.Log("++++ ");
             for (int i =0; i<shopComp.Length; i++)
             {

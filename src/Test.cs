@@ -244,7 +244,7 @@ public class Test : MonoBehaviour {
 					// value. A third centred landing in a row adds 6; any other landing resets the
 					// combo and adds 1.
 					if(Mathf.Abs(this.transform.position.z - nextPos.z)<0.5) {
-						goal_particle.transform.position = new Vector3(this.transform.position.x,this.transform.position.y, this.transform.position.z);
+						goal_particle.transform.position = this.transform.position;
 						goal_particle.Play();
 						audioSource.PlayOneShot(audio_combo);
 						combo++;
@@ -310,7 +310,7 @@ public class Test : MonoBehaviour {
 
 					audioSource.PlayOneShot(audio_down);
 					if(Mathf.Abs(Mathf.Abs(this.transform.position.x) - Mathf.Abs(nextPos.x))<0.5) {
-						goal_particle.transform.position = new Vector3(this.transform.position.x,this.transform.position.y, this.transform.position.z);
+						goal_particle.transform.position = this.transform.position;
 						goal_particle.Play();
 						audioSource.PlayOneShot(audio_combo);
 						combo++;
@@ -520,8 +520,6 @@ public class Test : MonoBehaviour {
 
 			// The block springs back to the scale recorded when it became currentCube.
 			currentCube.transform.DOScale(currentCubeScale, 0.5f).SetEase(Ease.OutBounce,0.1f);
-
-			float time = currentFrame / 60;
 
 			myrigidbody.AddForce(Vector3.up * Force * 2.5f);
 			myrigidbody.AddForce(Dir*Force*channel_time * 1.45f);

@@ -152,7 +152,7 @@ public class TutorialController : MonoBehaviour
             Destroy(boxSs[i]);
         }
         Debug.Log("current player " + PlayerPrefs.GetInt ("currentPlayer") + " " + transform.position + " " + transform.rotation);
-        GameObject player = (GameObject)Instantiate(players[PlayerPrefs.GetInt ("currentPlayer")], new Vector3(-5, 5.5f, 0), new Quaternion(-0.7f, 0, 0, 0.7f));
+        GameObject player = Instantiate(players[PlayerPrefs.GetInt ("currentPlayer")], new Vector3(-5, 5.5f, 0), new Quaternion(-0.7f, 0, 0, 0.7f));
         player.transform.SetParent(this.transform);
         resume_particle.transform.position = new Vector3(-5, 3f, 0);
         resume_particle.Play();
@@ -529,7 +529,7 @@ public class TutorialController : MonoBehaviour
                 // so 2, 4, 6 and so on; any other landing resets combo and scores 1.
                 if (Mathf.Abs(transform.position.z - nextPos.z) < 0.5)
                 {
-                    goal_particle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                    goal_particle.transform.position = transform.position;
                     goal_particle.Play();
                     audioSource.PlayOneShot(audio_combo);
                     combo = combo + 1;
@@ -582,7 +582,7 @@ public class TutorialController : MonoBehaviour
             {
                 if (Mathf.Abs(Mathf.Abs(transform.position.x) - Mathf.Abs(nextPos.x)) < 0.5)
                 {
-                    goal_particle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                    goal_particle.transform.position = transform.position;
                     goal_particle.Play();
                     audioSource.PlayOneShot(audio_combo);
                     combo = combo + 1;
@@ -647,7 +647,7 @@ public class TutorialController : MonoBehaviour
     void creatOriginBox(Vector3 pos)
     {
         // The start cube is drawn only from the first third of the cubes array.
-        currentCube = (GameObject)Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length / 3)], pos, Quaternion.identity);
+        currentCube = Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length / 3)], pos, Quaternion.identity);
         currentCube.name = "currentCube";
         Debug.Log("scale" + currentCube.transform.localScale);
         currentCubeScale = currentCube.transform.localScale;
@@ -694,7 +694,7 @@ public class TutorialController : MonoBehaviour
             cube_pos = new Vector3(0, 8f, 8f);
             quad.transform.Translate(Vector3.up * cube_pos.z);
             tutorialNum++;
-            nextCube = (GameObject)Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], trans + cube_pos, Quaternion.identity);
+            nextCube = Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], trans + cube_pos, Quaternion.identity);
             nextCube.name = "nextCube";
 
             currentPos = trans;
@@ -708,7 +708,7 @@ public class TutorialController : MonoBehaviour
             cube_pos = new Vector3(0, 8f, 15f);
             quad.transform.Translate(Vector3.up * cube_pos.z);
             tutorialNum++;
-            nextCube = (GameObject)Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], trans + cube_pos, Quaternion.identity);
+            nextCube = Instantiate(cubes[UnityEngine.Random.Range(0, cubes.Length)], trans + cube_pos, Quaternion.identity);
             nextCube.name = "nextCube";
 
             currentPos = trans;

@@ -381,34 +381,34 @@ public class ChallengeController : MonoBehaviour {
 			prepare_particle.Stop ();
 			audioSource.PlayOneShot(audio_jump);
 
-			//distance
-			float distance = Time.time - startTime;
+			//hold time
+			float holdTime = Time.time - startTime;
 			// Hold time in seconds is clamped to [0.12, 4]. A release with no recorded press
 			// (startTime 0) also gives 0.12.
-			if (distance > 4) 
+			if (holdTime > 4) 
 			{
-				distance = 4f;
+				holdTime = 4f;
 			}
 			// A long hold stops the camera from following until creatbox sets replaceCamera to
 			// true again.
-			if (distance > 1.5) 
+			if (holdTime > 1.5) 
 			{
 				Macros.GetInstance ().replaceCamera = false;
 			}
-			if (distance < 0.15) 
+			if (holdTime < 0.15) 
 			{
-				distance = 0.12f;
+				holdTime = 0.12f;
 			}
 			if (startTime == 0) 
 			{
-				distance = 0.12f;
+				holdTime = 0.12f;
 			}
 
 			if (Macros.GetInstance().nextTag == 0) 
 			{
 				// Each second of hold travels 20 units. Boxes are 7 to 14 units apart, so a hold
 				// of about 0.35 to 0.7 s reaches the next box.
-				float jumpToZ = transform.position.z + distance * 20;
+				float jumpToZ = transform.position.z + holdTime * 20;
 
 				float nextScaleZ = nextCube.transform.localScale.z;
 				float nextScaleY = nextCube.transform.localScale.y;
@@ -467,7 +467,7 @@ public class ChallengeController : MonoBehaviour {
 			{
 				// On this axis boxes lie toward negative x, so distances run along -x. The edge
 				// tests below compare absolute values for that reason.
-				float jumpToX = transform.position.x - distance * 20;
+				float jumpToX = transform.position.x - holdTime * 20;
 
 				float nextScaleX = nextCube.transform.localScale.x;
 				float nextScaleY = nextCube.transform.localScale.y;
@@ -723,10 +723,10 @@ public class ChallengeController : MonoBehaviour {
 		currentCubeScale = this.currentCube.transform.localScale;
 
 		// The player is placed 3.1 above the first box's start point.
-		Vector3 oimvalue = new Vector3 (-5f, 3.1f, 0f); 
-		if (transform.position != oimvalue) {
+		Vector3 playerPos = new Vector3 (-5f, 3.1f, 0f); 
+		if (transform.position != playerPos) {
 
-			transform.position = oimvalue; 
+			transform.position = playerPos; 
 		}
 
 	}
@@ -892,11 +892,11 @@ public class ChallengeController : MonoBehaviour {
     {
         int score = Macros.GetInstance().score;
         // With no saved best, GetInt gives 0, so any positive score counts as a new best.
-        int previous = PlayerPrefs.GetInt("Best");
+        int best = PlayerPrefs.GetInt("Best");
 
-        if (score > previous)
+        if (score > best)
         {
-            previous = score;
+            best = score;
 
             if (FB.IsInitialized)
             {
@@ -906,7 +906,7 @@ public class ChallengeController : MonoBehaviour {
                     // path goes straight to game over.
                     if (FBLogin.HavePublishActions)
                     {
-                        FBShare.PostScore(previous, onPostComplete);
+                        FBShare.PostScore(best, onPostComplete);
                     }
                     else
                     {
@@ -929,7 +929,7 @@ public class ChallengeController : MonoBehaviour {
         }
 
         // The best is saved whether or not the post succeeds.
-        PlayerPrefs.SetInt("Best", previous);
+        PlayerPrefs.SetInt("Best", best);
     }
 
     public void showGameOverScene()

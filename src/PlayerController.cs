@@ -195,8 +195,8 @@ public class PlayerController : MonoBehaviour {
 
             //create player1
             Debug.Log ("current player " + PlayerPrefs.GetInt ("currentPlayer") + " " + transform.position + " " + transform.rotation);
-			GameObject cl1 = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f));
-			cl1.transform.SetParent (transform);
+			GameObject clone = Instantiate (players [PlayerPrefs.GetInt ("currentPlayer")], new Vector3 (-5f, 5.5f, 0), new Quaternion (-0.7f, 0.0f, 0.0f, 0.7f));
+			clone.transform.SetParent (transform);
 			resume_particle.transform.position = new Vector3 (-5f, 3f, 0);
 			resume_particle.Play ();
 			//creat the cube which is in the edge of screen.
@@ -344,100 +344,100 @@ public class PlayerController : MonoBehaviour {
 			audioSource.PlayOneShot(audio_jump);
 
 			//calculate the time that player stickdown on cube
-			float jumpTime = (Time.time - startTime);
+			float holdTime = (Time.time - startTime);
 
-			//max jumptime reset 4
-			if (jumpTime > 4) {
-				jumpTime = 4;
+			//max holdTime reset 4
+			if (holdTime > 4) {
+				holdTime = 4;
 			} 
 			// A hold longer than 1.5 s stops the camera from following until creatbox sets
 			// replaceCamera again.
-			if(jumpTime > 1.5){
+			if(holdTime > 1.5){
 				Macros.GetInstance().replaceCamera = false;
 			}
 
-			if (jumpTime < 0.15) {
-				jumpTime = 0.12f;
+			if (holdTime < 0.15) {
+				holdTime = 0.12f;
 			}
 
 			// A release with no timed press still gives the minimum hop of 0.12 s, 2.4 units.
 			if (startTime == 0) {
-				jumpTime = 0.12f;
+				holdTime = 0.12f;
 			}
 
 			//let player jump to next cube based on the jump time  
-			float sometime = 0.5f;
+			float jumpTime = 0.5f;
 			// nextTag 0 means the next cube lies along +z. Otherwise it lies along -x, which is
 			// why that branch subtracts distance and compares absolute values.
 			if (Macros.GetInstance().nextTag == 0) {
 				//calculate the distance based on jump time
-				float distance_z = transform.position.z + (jumpTime * 20);
+				float distance_z = transform.position.z + (holdTime * 20);
 				float nextCubeZSize = nextCube.transform.localScale.z;
 				float nextCubeYSize = nextCube.transform.localScale.y;
 				float currentCubeZSize = currentCube.transform.localScale.z;
 				float playerSize = transform.localScale.z;
 
 				//jump to next cube
-				transform.DOJump (new Vector3(nextCube.transform.position.x, nextCube.transform.position.y + nextCubeYSize, distance_z), 9, 1, sometime, false).SetEase (Ease.InOutSine, 50, 20);
+				transform.DOJump (new Vector3(nextCube.transform.position.x, nextCube.transform.position.y + nextCubeYSize, distance_z), 9, 1, jumpTime, false).SetEase (Ease.InOutSine, 50, 20);
 				//calculate player jump to which position 
 				if (distance_z >= nextPos.z + nextCubeZSize && distance_z < nextPos.z + nextCubeZSize + playerSize) {
 					Debug.Log ("in the top edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (sometime);
+					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				} else if (distance_z >= nextPos.z + nextCubeZSize + playerSize) {
 					Debug.Log ("out of the top edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (sometime);
+					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (jumpTime);
 				} else if (distance_z <= nextPos.z - nextCubeZSize && distance_z > nextPos.z - nextCubeZSize - playerSize) {
 					Debug.Log ("in the bottom edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (-90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (sometime);
+					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (-90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				} else if (distance_z <= nextPos.z - nextCubeZSize - playerSize && distance_z >= currentCube.transform.position.z + currentCubeZSize + playerSize) {
 					Debug.Log ("out of the botton edge of next cube and out of the top edge of current cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (sometime);
+					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (jumpTime);
 				} else if (distance_z > currentCube.transform.position.z + currentCubeZSize && distance_z < currentCube.transform.position.z + currentCubeZSize + playerSize) {
 					Debug.Log ("in the top edge of current cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (sometime);
+					transform.DOMove (new Vector3 (nextCube.transform.position.x, 0.5f, distance_z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				}
 			} else {
 				//calculate the distance based on jump time
-				float distance_x = transform.position.x - (jumpTime * 20);
+				float distance_x = transform.position.x - (holdTime * 20);
 				float nextCubeXSize = nextCube.transform.localScale.x;
 				float nextCubeYSize = nextCube.transform.localScale.y;
-				float currentCubeZSize = currentCube.transform.localScale.x;
+				float currentCubeXSize = currentCube.transform.localScale.x;
 				float playerSize = transform.localScale.x;
 
 				//jump to next cube
-				transform.DOJump (new Vector3(distance_x, nextCube.transform.position.y + nextCubeYSize, nextCube.transform.position.z), 9, 1, sometime, false).SetEase (Ease.InOutSine, 50, 20);
+				transform.DOJump (new Vector3(distance_x, nextCube.transform.position.y + nextCubeYSize, nextCube.transform.position.z), 9, 1, jumpTime, false).SetEase (Ease.InOutSine, 50, 20);
 				//calculate player jump to which position
 				if (Mathf.Abs(distance_x) >= Mathf.Abs(nextPos.x) + nextCubeXSize && Mathf.Abs(distance_x) < Mathf.Abs(nextPos.x) + nextCubeXSize + playerSize) {
 					Debug.Log ("in the top edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (0, 0, 90), 0.5f, RotateMode.Fast).SetDelay (sometime);
+					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (0, 0, 90), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				} else if (Mathf.Abs(distance_x) >= Mathf.Abs(nextPos.x) + nextCubeXSize + playerSize) {
 					Debug.Log ("out of the top edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (sometime);
+					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (jumpTime);
 				} else if (Mathf.Abs(distance_x) <= Mathf.Abs(nextPos.x) - nextCubeXSize && Mathf.Abs(distance_x) > Mathf.Abs(nextPos.x) - nextCubeXSize - playerSize) {
 					Debug.Log ("in the bottom edge of next cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (0, 0, -90), 0.5f, RotateMode.Fast).SetDelay (sometime);
-				} else if (Mathf.Abs(distance_x) <= Mathf.Abs(nextPos.x) - nextCubeXSize - playerSize && Mathf.Abs(distance_x) >= Mathf.Abs(currentCube.transform.position.x) + currentCubeZSize + playerSize) {
+					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (0, 0, -90), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
+				} else if (Mathf.Abs(distance_x) <= Mathf.Abs(nextPos.x) - nextCubeXSize - playerSize && Mathf.Abs(distance_x) >= Mathf.Abs(currentCube.transform.position.x) + currentCubeXSize + playerSize) {
 					Debug.Log ("out of the botton edge of next cube and out of the top edge of current cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (sometime);
-				} else if (Mathf.Abs(distance_x) >= Mathf.Abs(currentCube.transform.position.x) + currentCubeZSize && Mathf.Abs(distance_x) < Mathf.Abs(currentCube.transform.position.x) + currentCubeZSize + playerSize) {
+					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (jumpTime);
+				} else if (Mathf.Abs(distance_x) >= Mathf.Abs(currentCube.transform.position.x) + currentCubeXSize && Mathf.Abs(distance_x) < Mathf.Abs(currentCube.transform.position.x) + currentCubeXSize + playerSize) {
 					Debug.Log ("in the top edge of current cube");
 					ispreover = true;
-					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (sometime);
-					transform.DORotate (new Vector3 (0, 0, 90), 0.5f, RotateMode.Fast).SetDelay (sometime);
+					transform.DOMove (new Vector3 (distance_x, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay (jumpTime);
+					transform.DORotate (new Vector3 (0, 0, 90), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				}
             }
             //player falled on cubes
@@ -614,7 +614,7 @@ public class PlayerController : MonoBehaviour {
 		currentCubeScale = currentCube.transform.localScale;
 
 		Vector3 playerPos = new Vector3(-5f, 3.7f, 0);
-		if (transform.position != new Vector3(-5f, 3.7f, 0)) {
+		if (transform.position != playerPos) {
 			transform.position = playerPos;
 		}
 	}

@@ -313,25 +313,25 @@ public class TutorialController : MonoBehaviour
             // Charge time drives distance: it is capped at 4 s and raised to 0.12 s, and a release
             // with no recorded press also counts as 0.12 s. With 20 units per second, 0.12 s
             // covers 2.4 units and 4 s covers 80.
-            float MyTime = Time.time - startTime;
-            if (MyTime > 4)
+            float holdTime = Time.time - startTime;
+            if (holdTime > 4)
             {
-                MyTime = 4;
+                holdTime = 4;
             }
             // A charge above 1.5 s turns off camera following; creatbox turns it back on for the
             // next cube.
-            if (MyTime > 1.5)
+            if (holdTime > 1.5)
             {
                 Macros.GetInstance().replaceCamera = false;
             }
 
-            if (MyTime < 0.15f)
+            if (holdTime < 0.15f)
             {
-                MyTime = 0.12f;	//min mytime
+                holdTime = 0.12f;	//min hold time
             }
             if (startTime == 0)
             {
-                MyTime = 0.12f;
+                holdTime = 0.12f;
             }
             // Length of the jump arc; the landing checks below wait this long before sliding the
             // player off an edge.
@@ -340,45 +340,45 @@ public class TutorialController : MonoBehaviour
             {
             	// Jumps along +Z when nextTag is 0; the landing Z comes from the charge alone,
             	// while X and the top height come from the next cube.
-            	float endValueZ = transform.position.z + MyTime * 20f;
+            	float endValueZ = transform.position.z + holdTime * 20f;
 
             	float nextZSize = nextCube.transform.localScale.z;
             	float nextCubeY = nextCube.transform.localScale.y;
             	float currentCubeZSize = currentCube.transform.localScale.z;
-            	float currentZSize = transform.localScale.z;
+            	float playerSize = transform.localScale.z;
 
             	// The arc ends on the top of the next cube, at its position Y plus its height,
             	// with jump power 9 and a single bounce.
             	transform.DOJump(new Vector3(nextCube.transform.position.x, nextCube.transform.position.y + nextCubeY, endValueZ), 9, 1, jumpTime, false).SetEase(Ease.InOutSine, 50,20);
 
 				//next cube
-            	if(endValueZ >= nextPos.z + nextZSize && endValueZ < nextPos.z + nextZSize + currentZSize)
+            	if(endValueZ >= nextPos.z + nextZSize && endValueZ < nextPos.z + nextZSize + playerSize)
 				{
 					Debug.Log ("in the top edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(nextCube.transform.position.x, 0.5f, endValueZ), 0.5f).SetDelay(jumpTime);
 					transform.DORotate(new Vector3(90, 0, 0), 0.5f, RotateMode.Fast).SetDelay(jumpTime);
 				}
-				else if(endValueZ >= nextPos.z + nextZSize + currentZSize)
+				else if(endValueZ >= nextPos.z + nextZSize + playerSize)
 				{
 					Debug.Log ("out of the top edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(nextCube.transform.position.x, 0.5f, endValueZ), 0.5f).SetDelay(jumpTime);
 				}
-				else if(endValueZ <= nextPos.z - nextZSize && endValueZ > nextPos.z - nextZSize - currentZSize)
+				else if(endValueZ <= nextPos.z - nextZSize && endValueZ > nextPos.z - nextZSize - playerSize)
 				{
 					Debug.Log ("in the bottom edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(nextCube.transform.position.x, 0.5f, endValueZ), 0.5f).SetDelay(jumpTime);
 					transform.DORotate(new Vector3(-90, 0, 0), 0.5f, RotateMode.Fast).SetDelay(jumpTime);
 				}
-				else if(endValueZ <= nextPos.z - nextZSize - currentZSize && endValueZ >= currentCube.transform.position.z  + currentCubeZSize + currentZSize)
+				else if(endValueZ <= nextPos.z - nextZSize - playerSize && endValueZ >= currentCube.transform.position.z  + currentCubeZSize + playerSize)
 				{
 					Debug.Log ("out of the botton edge of next cube and out of the top edge of current cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(nextCube.transform.position.x, 0.5f, endValueZ), 0.5f).SetDelay(jumpTime);
 				}
-				else if(endValueZ > currentCube.transform.position.z  + currentCubeZSize  && endValueZ < currentCube.transform.position.z  + currentCubeZSize + currentZSize)
+				else if(endValueZ > currentCube.transform.position.z  + currentCubeZSize  && endValueZ < currentCube.transform.position.z  + currentCubeZSize + playerSize)
 				{
 					Debug.Log ("in the top edge of current cube");
 					ispreover = true;
@@ -390,45 +390,44 @@ public class TutorialController : MonoBehaviour
             }
             else
             {
-            	// Jumps along -X when nextTag is not 0; the sizes use the X scale, though the
-            	// names still say Z.
-            	float endValueX = transform.position.x - MyTime * 20f;
+            	// Jumps along -X when nextTag is not 0; the sizes use the X scale.
+            	float endValueX = transform.position.x - holdTime * 20f;
 
-            	float nextZSize = nextCube.transform.localScale.x;
+            	float nextXSize = nextCube.transform.localScale.x;
             	float nextCubeY = nextCube.transform.localScale.y;
-            	float currentCubeZSize = currentCube.transform.localScale.x;
-            	float currentZSize = transform.localScale.x;
+            	float currentCubeXSize = currentCube.transform.localScale.x;
+            	float playerSize = transform.localScale.x;
 
             	transform.DOJump(new Vector3 (endValueX, nextCube.transform.position.y + nextCubeY, nextCube.transform.position.z) , 9, 1, jumpTime, false).SetEase(Ease.InOutSine, 50,20);
 
 				//next cube
-            	if(Mathf.Abs (endValueX) >= Mathf.Abs (nextPos.x) + nextZSize && Mathf.Abs (endValueX) < Mathf.Abs (nextPos.x) + nextZSize + currentZSize)
+            	if(Mathf.Abs (endValueX) >= Mathf.Abs (nextPos.x) + nextXSize && Mathf.Abs (endValueX) < Mathf.Abs (nextPos.x) + nextXSize + playerSize)
 				{
 					Debug.Log ("in the top edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(endValueX, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay(jumpTime);
 					transform.DORotate(new Vector3(0, 0, 90), 0.5f, RotateMode.Fast).SetDelay(jumpTime);
 				}
-				else if(Mathf.Abs (endValueX) >= Mathf.Abs (nextPos.x) + nextZSize + currentZSize)
+				else if(Mathf.Abs (endValueX) >= Mathf.Abs (nextPos.x) + nextXSize + playerSize)
 				{
 					Debug.Log ("out of the top edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(endValueX, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay(jumpTime);
 				}
-				else if(Mathf.Abs (endValueX) <= Mathf.Abs (nextPos.x) - nextZSize && Mathf.Abs (endValueX) > Mathf.Abs (nextPos.x) - nextZSize - currentZSize)
+				else if(Mathf.Abs (endValueX) <= Mathf.Abs (nextPos.x) - nextXSize && Mathf.Abs (endValueX) > Mathf.Abs (nextPos.x) - nextXSize - playerSize)
 				{
 					Debug.Log ("in the bottom edge of next cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(endValueX, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay(jumpTime);
 					transform.DORotate(new Vector3(0, 0, -90), 0.5f, RotateMode.Fast).SetDelay(jumpTime);
 				}
-				else if(Mathf.Abs (endValueX) <= Mathf.Abs (nextPos.x) - nextZSize - currentZSize && Mathf.Abs (endValueX) >= Mathf.Abs (currentCube.transform.position.x)  + currentCubeZSize + currentZSize)
+				else if(Mathf.Abs (endValueX) <= Mathf.Abs (nextPos.x) - nextXSize - playerSize && Mathf.Abs (endValueX) >= Mathf.Abs (currentCube.transform.position.x)  + currentCubeXSize + playerSize)
 				{
 					Debug.Log ("out of the botton edge of next cube and out of the top edge of current cube");
 					ispreover = true;
 					transform.DOMove(new Vector3(endValueX, 0.5f, nextCube.transform.position.z), 0.5f).SetDelay(jumpTime);
 				}
-				else if(Mathf.Abs(endValueX) >= Mathf.Abs(currentCube.transform.position.x)  + currentCubeZSize  && Mathf.Abs (endValueX) < Mathf.Abs(currentCube.transform.position.x)  + currentCubeZSize + currentZSize)
+				else if(Mathf.Abs(endValueX) >= Mathf.Abs(currentCube.transform.position.x)  + currentCubeXSize  && Mathf.Abs (endValueX) < Mathf.Abs(currentCube.transform.position.x)  + currentCubeXSize + playerSize)
 				{
 					Debug.Log ("in the top edge of current cube");
 					ispreover = true;
@@ -554,8 +553,8 @@ public class TutorialController : MonoBehaviour
                         // once.
                         if (i < startIndex && score > GraphUtil.GetScoreFromEntry(scores[i]))
                         {
-                            var currentScore = ((Dictionary<string, object>)scores[i]);
-                            var user = (Dictionary<string, object>)currentScore["user"];
+                            var entry = (Dictionary<string, object>)scores[i];
+                            var user = (Dictionary<string, object>)entry["user"];
                             if (string.Equals((string)user["id"], AccessToken.CurrentAccessToken.UserId))
                             {
                                 continue;
@@ -602,8 +601,8 @@ public class TutorialController : MonoBehaviour
                         if (i < startIndex && score > GraphUtil.GetScoreFromEntry(scores[i]))
                         {
 
-                            var currentScore = ((Dictionary<string, object>)scores[i]);
-                            var user = (Dictionary<string, object>)currentScore["user"];
+                            var entry = (Dictionary<string, object>)scores[i];
+                            var user = (Dictionary<string, object>)entry["user"];
                             string userId = (string)user["id"];
                             // In this axis the player's own entry is skipped, so the player does
                             // not pass themselves.
@@ -652,11 +651,11 @@ public class TutorialController : MonoBehaviour
         Debug.Log("scale" + currentCube.transform.localScale);
         currentCubeScale = currentCube.transform.localScale;
 
-        Vector3 BoxOffset = new Vector3(-5, 3.7f, 0);
+        Vector3 playerPos = new Vector3(-5, 3.7f, 0);
         // Places the player at a fixed point above the start cube, ready to drop onto it.
-        if(transform.position != BoxOffset)
+        if(transform.position != playerPos)
         {
-        	transform.position = BoxOffset;
+        	transform.position = playerPos;
         }
 
     }

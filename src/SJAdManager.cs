@@ -85,9 +85,9 @@ public class SJAdManager : MonoBehaviour {
             }
         }
         else if(Macros.GetInstance().currentScene == "ShopScene"){
-             GameObject goController = GameObject.Find("ShopController");
-            if(goController){
-                goController.GetComponent<ShopController>().rewardCoin();
+             GameObject shopController = GameObject.Find("ShopController");
+            if(shopController){
+                shopController.GetComponent<ShopController>().rewardCoin();
             }
 
         }
@@ -101,12 +101,12 @@ public class SJAdManager : MonoBehaviour {
     public void rewardAddCoinCalledBack(string isReady){
         Debug.Log(TAG + " rewardAddCoinCalledBack");
 
-        GameObject goController = GameObject.Find("ShopController");
-        if(goController){
+        GameObject shopController = GameObject.Find("ShopController");
+        if(shopController){
             // Only "true" or "True" act. Any other text leaves the button as it was, and the
             // button is never switched off here.
             if(isReady =="true" || isReady == "True"){
-                goController.GetComponent<ShopController>().updateWatchVideoButton(true);
+                shopController.GetComponent<ShopController>().updateWatchVideoButton(true);
             }
         }
     }

@@ -96,7 +96,7 @@ public class AutoGameController : MonoBehaviour {
         yield return new WaitForSeconds(1);
         transform.DOJump(new Vector3(0, 0, 8), 3, 3, 1);
         nextPos = new Vector3(0, 1.5f, 13);
-        creatOriginBox(new Vector3(0, 1.5f, 13));
+        creatOriginBox(nextPos);
         yield return new WaitForSeconds(1);
         transform.DOJump(new Vector3(0, nextPos.y + 1.5f, 13), 6, 1, 0.4f);
         yield return new WaitForSeconds(0.4f);

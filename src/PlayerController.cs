@@ -263,7 +263,7 @@ public class PlayerController : MonoBehaviour {
 		
 	}
 
-	//the detail for palyer jump and jump time record
+	//the detail for palyer jump and hold time record
 	void Jump(Vector3 pos){
 		Debug.Log ("Jump");
 		if (Input.GetMouseButtonDown(0)) {
@@ -365,12 +365,12 @@ public class PlayerController : MonoBehaviour {
 				holdTime = 0.12f;
 			}
 
-			//let player jump to next cube based on the jump time  
+			//let player jump to next cube based on the hold time  
 			float jumpTime = 0.5f;
 			// nextTag 0 means the next cube lies along +z. Otherwise it lies along -x, which is
 			// why that branch subtracts distance and compares absolute values.
 			if (Macros.GetInstance().nextTag == 0) {
-				//calculate the distance based on jump time
+				//calculate the distance based on hold time
 				float distance_z = transform.position.z + (holdTime * 20);
 				float nextCubeZSize = nextCube.transform.localScale.z;
 				float nextCubeYSize = nextCube.transform.localScale.y;
@@ -405,7 +405,7 @@ public class PlayerController : MonoBehaviour {
 					transform.DORotate (new Vector3 (90, 0, 0), 0.5f, RotateMode.Fast).SetDelay (jumpTime);
 				}
 			} else {
-				//calculate the distance based on jump time
+				//calculate the distance based on hold time
 				float distance_x = transform.position.x - (holdTime * 20);
 				float nextCubeXSize = nextCube.transform.localScale.x;
 				float nextCubeYSize = nextCube.transform.localScale.y;
